@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class Rotate : MonoBehaviour
+{
+    public float speed=10;
+
+	public Rotate() {}
+	
+    void Start ()
+    {
+    }
+
+
+    void Update ()
+    {
+        // speed is in degrees per second around z, independent of frame rate.
+        transform.Rotate(0,0,Time.deltaTime*speed);
+    }
+    
+}
