@@ -179,6 +179,9 @@ public partial class GameObjectFactory{
 	/// second. A zero position means "use the formation's spawn rules".
 	/// </summary>
 	public void Produce(Vector3 position){
+		if(!ShouldProduce()){
+			return;
+		}
 		int totalWeight = GetTotalWeight(factory["formations"]);
 		// The roll is 1..total inclusive so it pairs with the "<=" test below; if the total is
 		// zero no formation is produced.
@@ -355,6 +358,24 @@ public partial class GameObjectFactory{
 		}
 	}
 	
+	/// <summary>
+	/// Dresses the new object as its GameObjects entry: info, type, sprite, score, collider size and a
+	/// factory, owned by the object, for each id in its "factories".
+	/// </summary>
+	GenericObject ProduceObject(GameObject go, JSONNode entry, JSONNode offset){
+		JSONNode info = gameObjectDict[(string)entry["id"]];
+		GenericObject genericObjectInstance = go.GetComponent<GenericObject>();
+		genericObjectInstance.SetInfo(info);
+		genericObjectInstance.ObjectType = info["type"];
+		genericObjectInstance.SetSprite(info["sprite"]);
+		genericObjectInstance.SetScoreValue(info["score"].AsInt);
+		go.GetComponent<BoxCollider2D>().size = new Vector2(info["collider"]["x"].AsFloat, info["collider"]["y"].AsFloat);
+		foreach(JSONNode factoryId in info["factories"].Childs){
+			genericObjectInstance.AddFactory(new GameObjectFactory(level, factoryId, genericObject, false, particleSystems, go));
+		}
+		return genericObjectInstance;
+	}
+
 	/// <summary>
 	/// The first behaviour with an "offsetsInSync" property seeds the shared table; later ones
 	/// adopt that same instance so all offsets in one formation move together.

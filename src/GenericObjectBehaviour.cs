@@ -60,8 +60,8 @@ public class GenericObjectBehaviour {
 
     if ((string)behaviour["id"] == "verticalHovering") {
       JSONNode properties = (JSONNode)behaviour["properties"];
-      float amplitude = Random.Range(properties["amplitude"]["min"].AsFloat, properties["amplitude"]["min"].AsFloat);
-      float speed = Random.Range(properties["speed"]["min"].AsFloat, properties["speed"]["min"].AsFloat) * levelSpeedFactor;
+      float amplitude = Random.Range(properties["amplitude"]["min"].AsFloat, properties["amplitude"]["max"].AsFloat);
+      float speed = Random.Range(properties["speed"]["min"].AsFloat, properties["speed"]["max"].AsFloat) * levelSpeedFactor;
       // Offsets y by a sine of the tick count, e.g. amplitude 2, direction 1, speed 0.1 at tick 5
       // gives 2·sin(0.5).
       posY += amplitude * ((int)this.properties["direction"]) * Mathf.Sin(ticks * speed);

@@ -244,6 +244,48 @@ public partial class InventorySceneController : MonoBehaviour {
 				PanelEvolutionInfo.gameObject.SetActive(false);
 		}
 		
+		public void OpenEvolutionPopup(JSONNode data, PropertyIconSelector selector) {
+				GA.API.Design.NewEvent("Game:Evolution:ShowEvolution:" + (string) data["id"]);
+
+				currentSelector = selector;
+				selectedEvolution = data;
+				PanelEvolutionInfo.SetActive(true);
+				EvolutionInfoUpgradeButton.SetActive(true);
+				ButtonPurchasePerk.SetActive(false);
+				ButtonPurchaseToken.SetActive(false);
+				int level = playerData.GetEvolutionLevel((string) data["id"]);
+				EvolutionInfoType.text = "Evolution";
+				EvolutionInfoName.text = data["name"];
+				EvolutionInfoLevel.text = "Evo: " + level;
+				selector.labelLevel.text = EvolutionInfoLevel.text;
+				EvolutionInfoDescription.text = data["description"]["en"];
+				EvolutionInfoIcon.sprite2D = Resources.Load<Sprite>("Sprites/Icons/" + (string) data["bgIcon"]);
+				EvolutionInfoPurchaseIcon.sprite2D = EvolutionInfoIcon.sprite2D;
+				EvolutionInfoIconForeground.sprite = Resources.Load<Sprite>("Sprites/Icons/" + (string) data["icon"]);
+				EvolutionInfoPurchaseIconForeground.sprite = EvolutionInfoIconForeground.sprite;
+				
+				// The effect now and at the next level, from the first property.
+				foreach (JSONNode iProperty in data["properties"].Childs) {
+						JSONNode attribute = properties[(string) iProperty["id"]]["attribute"];
+						
+						if (attribute["percentPerLevel"] != null) {
+								EvolutionInfoCurrentLevel.text = Mathf.Round(attribute["percentPerLevel"].AsFloat * level * 100) + "%";
+								EvolutionInfoNextLevel.text = Mathf.Round(attribute["percentPerLevel"].AsFloat * (level + 1) * 100) + "%";
+						} else if (attribute["amountPerLevel"] != null) {
+								EvolutionInfoCurrentLevel.text = (attribute["amountPerLevel"].AsInt * level).ToString();
+								EvolutionInfoNextLevel.text = (attribute["amountPerLevel"].AsInt * (level + 1)).ToString();
+						}
+						
+						break;
+				}
+				
+				upgradeCost = GetUpgradeCost(data);
+				EvolutionInfoUpgradeCost.text = upgradeCost.ToString() + " x";
+				
+				labelCash.text = playerData.cash.ToString();
+				labelPremiumCash.text = playerData.premiumCash.ToString();
+		}
+		
 		public void OpenPerkPopup(JSONNode data, PropertyIconSelector selector) {
 				GA.API.Design.NewEvent("Game:Evolution:ShowPerk" + (string) data["id"]);
 

@@ -132,8 +132,8 @@ public class MapSceneController : MonoBehaviour
 		}
 		selector.GetComponent<SpriteRenderer>().color = Color.green;
 
-        // The count is looked up by the trait's id, while buying and using spend by tokenId.
-        if (playerData.tokens.ContainsKey((string)selector.TraitJSON["id"]) && (int)playerData.tokens[(string)selector.TraitJSON["id"]] > 0)
+        // The count is looked up by tokenId, the id that buying and using spend.
+        if (playerData.tokens.ContainsKey(selector.tokenId) && (int)playerData.tokens[selector.tokenId] > 0)
 		{
             LabelUseToken.text = "Add " + (string)selector.TraitJSON["name"];
 			ButtonUseToken.gameObject.SetActive (true);

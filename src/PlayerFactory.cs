@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -21,6 +22,36 @@ public static partial class PlayerFactory{
 	 **/
 	public static Player GeneratePlayer(List<string> mandatoryTraits, string classId){
 		return GeneratePlayer(mandatoryTraits, classId, new List<string>());
+	}
+
+	/**
+	 * Generates a player of the class defined by classId, or of one drawn by rarity, with the mandatory traits, then traits drawn by rarity, none twice or excluded, while its worth is under the wanted worth and it has room for more
+	 **/
+	public static Player GeneratePlayer(List<string> mandatoryTraits, string classId, List<string> excludedTraits){
+		JSONNode classes = SingletonMonoBehaviour<DictionaryManager>.Instance.Get("Classes")["data"];
+		JSONNode traitDict = SingletonMonoBehaviour<DictionaryManager>.Instance.Get("Traits")["data"];
+		int maxTraits = SingletonMonoBehaviour<DictionaryManager>.Instance.Get("GameParameters")["data"]["num_traits_per_player_max"].AsInt;
+
+		Player player = new Player(string.IsNullOrEmpty(classId) ? JSONNodeHelper.GetRandomItem(classes) : classes[classId], new Hashtable());
+		foreach(string traitId in mandatoryTraits){
+			player.Traits[traitId] = traitDict[traitId];
+		}
+
+		int wantedWorth = GetWantedWorth();
+		while(player.GetWorth() < wantedWorth && player.Traits.Count < maxTraits){
+			JSONNode candidates = JSONNode.Parse("{}");
+			foreach(JSONNode trait in traitDict.Childs){
+				if(!player.Traits.ContainsKey((string)trait["id"]) && !excludedTraits.Contains((string)trait["id"])){
+					candidates[(string)trait["id"]] = trait;
+				}
+			}
+			JSONNode picked = JSONNodeHelper.GetRandomItem(candidates);
+			if(picked==null){
+				break;
+			}
+			player.Traits.Add((string)picked["id"], picked);
+		}
+		return player;
 	}
 
 	/// <summary>

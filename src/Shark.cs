@@ -443,6 +443,56 @@ public class Shark : MonoBehaviour {
   }
 
   /// <summary>
+  /// Acts on one collider entry of a touched object by its trigger: eat, hit, suck, floor, heal,
+  /// paper or switch.
+  /// </summary>
+  public void TriggerCollision(GenericObject obj, JSONNode collider) {
+    string trigger = collider["trigger"];
+
+    if (trigger == "eat") {
+      obj.Die();
+      if (obj.ObjectType == "fish" || obj.ObjectType == "seaweed") {
+        string stat = obj.ObjectType + "Eaten";
+        sessionStats[stat] = (sessionStats[stat].AsInt + 1).ToString();
+        if (challenge != null) {
+          challenge.SetProgress("eat", obj.ObjectType, sessionStats[stat].AsInt);
+        }
+      }
+      health += healthCollisions[obj.ObjectType].AsFloat;
+    } else if (trigger == "hit") {
+      if (IsInvincible()) {
+        return;
+      }
+      sessionStats["collisions"] = (sessionStats["collisions"].AsInt + 1).ToString();
+      health += healthCollisions[obj.ObjectType].AsFloat;
+
+      GenericObjectCollider objectCollider = new GenericObjectCollider(collider["tag"], trigger, collider["debuffs"]);
+      foreach (JSONNode debuff in objectCollider.Debuffs.Childs) {
+        debuffs.Add(new Debuff(debuff["id"], debuff["duration"].AsFloat, debuff["type"]));
+      }
+
+      if (reverseGravityOnCollision) {
+        reverseGravity = !reverseGravity;
+      }
+    } else if (trigger == "suck") {
+      followers.Add(obj);
+    } else if (trigger == "floor") {
+      HitFloor();
+    } else if (trigger == "heal") {
+      Heal(collider["amount"].AsFloat, collider["unit"]);
+    } else if (trigger == "paper") {
+      playerData.papers[(string)obj.Info["paper"]] = 1;
+      obj.Die();
+    } else if (trigger == "switch") {
+      // The game waits while this shark leaves; then a shark of the object's class takes over.
+      GameStateManager.GetInstance().SecondaryPlayer = PlayerFactory.GeneratePlayer(new List<string>(), obj.Info["class"]);
+      GameStateManager.GetInstance().gameStopped = true;
+      isLeaving = true;
+      StartCoroutine(UnpauseAfterSeconds(collider["seconds"].AsFloat, obj));
+    }
+  }
+
+  /// <summary>
   /// Bounces off the floor at 30% reversed, with at least 0.5 upward.
   /// </summary>
   public void HitFloor() {
