@@ -82,7 +82,7 @@ public static class Scenes {
 		game.hungerBar = Add<EnergyBar>(game.gameObject, "HungerBar").gameObject;
 		game.transitionGameOver = Add<EMTransition>(game.gameObject, "TransitionGameOver").gameObject;
 		Fill(game);
-		foreach(GameObject hidden in new GameObject[]{ game.challengeGoalPanel.gameObject, game.PanelResult, game.PanelNewBest, game.PanelPause, game.DarkOverlay, game.tutorial, game.help, game.transitionGameOver }){
+		foreach(GameObject hidden in new GameObject[]{ game.challengeGoalPanel.gameObject, game.PanelResult, game.PanelNewBest, game.PanelPause, game.DarkOverlay, game.help, game.transitionGameOver }){
 			hidden.SetActive(false);
 		}
 	}
