@@ -25,6 +25,7 @@ public abstract class GameTest {
 		Random.seed = 3;
 		Scenes.Register();
 		Host.LoadScene("SplashScreen");
+		Host.Step();
 	}
 
 	protected static GameStateManager State { get { return GameStateManager.GetInstance(); } }
@@ -72,6 +73,7 @@ public abstract class GameTest {
 		State.SelectedPlayer = PlayerFactory.GeneratePlayer(traits.ToList(), classId, others);
 		Open("Game");
 		Press("space");
+		Host.Step();
 		return Game.player;
 	}
 
