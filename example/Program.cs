@@ -51,7 +51,11 @@ public static class Program {
 				break;
 			case "call":
 				string[] target = words[1].Split('#');
-				GameObject go = Objects().Where(o => o.activeInHierarchy && o.name==target[0]).ElementAt(target.Length > 1 ? int.Parse(target[1]) - 1 : 0);
+				GameObject go = Objects().Where(o => o.activeInHierarchy && o.name==target[0]).ElementAtOrDefault(target.Length > 1 ? int.Parse(target[1]) - 1 : 0);
+				if(go==null){
+					Console.WriteLine("no active object " + words[1]);
+					break;
+				}
 				if(words.Length > 3){
 					go.SendMessage(words[2], words[3]);
 				}

@@ -8,9 +8,10 @@ using Xunit;
 
 /// <summary>
 /// Starts the program afresh for each test as the start does (scenes registered, SplashScreen
-/// open, nothing saved unless a file is named), then drives it with frames and input.
+/// open, nothing saved unless a file is named), then drives it with frames and input. A script
+/// error, which the engine prints and goes on from, fails the test.
 /// </summary>
-public abstract class GameTest {
+public abstract class GameTest : System.IDisposable {
 	protected readonly List<string> Printed = new List<string>();
 
 	protected GameTest(){
@@ -26,6 +27,10 @@ public abstract class GameTest {
 		Scenes.Register();
 		Host.LoadScene("SplashScreen");
 		Host.Step();
+	}
+
+	public void Dispose(){
+		Assert.DoesNotContain(Printed, line => line.StartsWith("[error]"));
 	}
 
 	protected static GameStateManager State { get { return GameStateManager.GetInstance(); } }

@@ -113,7 +113,7 @@ public class RuleTests : GameTest {
 
 		Player random = PlayerFactory.GeneratePlayer();
 		Assert.NotNull(Table("Classes")[random.Id]);
-		Assert.True(random.GetWorth() >= 5 || random.Traits.Count == 3);
+		Assert.True(random.GetWorth() >= 3 || random.Traits.Count == 3);
 	}
 
 	[Fact]

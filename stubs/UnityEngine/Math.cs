@@ -65,7 +65,7 @@ namespace UnityEngine {
 		public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
 		public static float Sin(float f) => (float)Math.Sin(f);
 		public static float Exp(float power) => (float)Math.Exp(power);
-		public static float Ceil(float f) => (float)Math.Ceiling(f);
+		public static float Ceil(float f) => (float)Math.Ceiling(f) + 0f;
 		public static float Floor(float f) => (float)Math.Floor(f);
 		public static float Round(float f) => (float)Math.Round(f);
 		public static int RoundToInt(float f) => (int)Math.Round(f);
