@@ -272,12 +272,13 @@ public class PlayerData {
 	}
 
 	/// <summary>
-	/// Drops what a run added (challenge and ability properties, ability uses) and rebuilds the
-	/// evolution properties from the evolution levels.
+	/// Drops what a run added (challenge and ability properties, ability uses, the health last
+	/// checked) and rebuilds the evolution properties from the evolution levels.
 	/// </summary>
 	public void ResetProperties(){
 		properties.RemoveAll(property => (string)property["source"]=="challenge" || (string)property["source"]=="ability");
 		abilityUses = new Hashtable();
+		lastHealthPercent = 0;
 		SetEvolutionProperties();
 	}
 

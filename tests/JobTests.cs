@@ -139,7 +139,7 @@ public class JobTests : GameTest {
 	[Fact]
 	public void J7_DeathStoresTheBestDistanceAndTheDeadPlayerThenReturnsToTheMap(){
 		Call("KongregateAPI", "OnKongregateAPILoaded", "7|sam|token");
-		Shark shark = StartRun("Nakii", "bigger", "tall");
+		Shark shark = StartRun("Nakii", "tough");
 		Player player = State.SelectedPlayer;
 		RunUntil(() => shark.IsDead, 30f);
 		Assert.True(shark.IsDead);

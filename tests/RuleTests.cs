@@ -90,9 +90,15 @@ public class RuleTests : GameTest {
 		Assert.Equal(3, Data.properties.Count(p => (string)p["source"] == "ability"));
 
 		Data.abilities["martiiMend"] = 1;
+		Data.abilities["martiiShell"] = 1;
 		Data.abilities["wolfiiRevive"] = 1;
 		shark = StartRun("Martii");
-		Host.Run(10.5f);
+		Host.Run(3.1f);
+		Assert.DoesNotContain(Data.properties, p => (string)p["source"] == "ability");
+		Spawn("mine", shark, 0f);
+		Host.Step();
+		Assert.Contains(Data.properties, p => (string)p["source"] == "ability" && (string)p["id"] == "healthRegen");
+		Host.Run(7.4f);
 		Assert.True(shark.Health > 80f);
 
 		shark = StartRun("Wolfii");
@@ -162,8 +168,23 @@ public class RuleTests : GameTest {
 		Assert.Equal("Map", Host.CurrentScene);
 		Assert.Equal(1f, PlayerData.Load("player1").GetChallengeCompletion("gobbler"));
 
-		new Challenge(Table("Challenges")["gobbler"]).SetProgress("eat", "fish", 25);
+		new Challenge(Table("Challenges")["gobbler"]).SetProgress("eat", "fish", 30);
 		Assert.Equal(cash + 150, Data.cash);
+	}
+
+	[Fact]
+	public void AReverseGravityChallengeFlipsGravityOnEachHit(){
+		Open("ChallengesScene");
+		Call(All<ChallengeNumberPanelController>()[2], "OnClicked");
+		Call("InfoPanel", "OnGoClicked");
+		Host.Run(0.1f);
+		Press("space");
+		Shark shark = Game.player;
+		Assert.True(shark.reverseGravity);
+		Host.Run(3.1f);
+		Spawn("mine", shark, 0f);
+		Host.Step();
+		Assert.False(shark.reverseGravity);
 	}
 
 	[Fact]
