@@ -83,6 +83,17 @@ public abstract class GameTest : System.IDisposable {
 	}
 
 	/// <summary>
+	/// A run of the challenge on the tile of that index, started from the challenges scene.
+	/// </summary>
+	protected static void StartChallenge(int tile){
+		Open("ChallengesScene");
+		Call(All<ChallengeNumberPanelController>()[tile], "OnClicked");
+		Call("InfoPanel", "OnGoClicked");
+		Host.Run(0.1f);
+		Press("space");
+	}
+
+	/// <summary>
 	/// An object of the GameObjects table made the way a factory makes it, standing still at a
 	/// point in front of the shark's mouth (dx 0.12) or elsewhere.
 	/// </summary>

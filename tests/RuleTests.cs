@@ -141,11 +141,7 @@ public class RuleTests : GameTest {
 
 	[Fact]
 	public void ChallengeProgressCountsItsOwnGoalAndPaysOnlyTheFirstCompletion(){
-		Open("ChallengesScene");
-		Call(All<ChallengeNumberPanelController>()[1], "OnClicked");
-		Call("InfoPanel", "OnGoClicked");
-		Host.Run(0.1f);
-		Press("space");
+		StartChallenge(1);
 		Challenge challenge = State.SelectedChallenge;
 		Assert.Equal("gobbleEasy", (string)Game.currentLevel.FactorySet["id"]);
 		Assert.True(Game.DarkOverlay.activeSelf);
@@ -174,11 +170,7 @@ public class RuleTests : GameTest {
 
 	[Fact]
 	public void AReverseGravityChallengeFlipsGravityOnEachHit(){
-		Open("ChallengesScene");
-		Call(All<ChallengeNumberPanelController>()[2], "OnClicked");
-		Call("InfoPanel", "OnGoClicked");
-		Host.Run(0.1f);
-		Press("space");
+		StartChallenge(2);
 		Shark shark = Game.player;
 		Assert.True(shark.reverseGravity);
 		Host.Run(3.1f);
@@ -289,6 +281,24 @@ public class RuleTests : GameTest {
 		Press("return");
 		Assert.Contains("[scene] Game", Printed);
 		Assert.Equal("Game", Host.CurrentScene);
+	}
+
+	[Fact]
+	public void EachMenuButtonOpensItsScene(){
+		string[][] buttons = {
+			new[]{ "Main Menu", "MainMenuSceneController", "OnStartGameClicked", "Map" },
+			new[]{ "Main Menu", "MainMenuSceneController", "OnSettingsClicked", "SettingsScene" },
+			new[]{ "Map", "MapSceneController", "OnChallengesClicked", "ChallengesScene" },
+			new[]{ "Map", "MapSceneController", "OnSettingsClicked", "SettingsScene" },
+			new[]{ "Map", "MapSceneController", "OnInventoryClicked", "InventoryScene" },
+			new[]{ "ChallengesScene", "ChallengesSceneController", "OnBackClicked", "Map" },
+			new[]{ "SettingsScene", "SettingsSceneController", "OnBackClicked", "Map" },
+		};
+		foreach(string[] button in buttons){
+			Open(button[0]);
+			Call(button[1], button[2]);
+			Assert.Equal(button[3], Host.CurrentScene);
+		}
 	}
 
 	[Fact]
