@@ -124,10 +124,11 @@ public class RuleTests : GameTest {
 
 	[Fact]
 	public void TheMapKeepsItsSavedPlayersUntilOneIsPickedAndCloneBringsThePickBack(){
+		System.Func<IEnumerable<string>> players = () => State.LoadWorlds()[0].Players.Select(p => p.Id + string.Concat(p.Traits.Keys.Cast<string>().OrderBy(k => k)));
 		Open("Map");
-		string before = PlayerPrefs.GetString("player1_worlds");
+		List<string> before = players().ToList();
 		Open("Map");
-		Assert.Equal(before, PlayerPrefs.GetString("player1_worlds"));
+		Assert.Equal(before, players());
 
 		Call(Find<MapSceneController>("MapSceneController").PlayerSelectors[0].transform, "OnClick");
 		Player picked = State.SelectedPlayer;
