@@ -201,6 +201,7 @@ public class GameSceneController : MonoBehaviour {
 					List<GameObjectFactory> factories = currentLevel.GetPersistentFactories();
 					JSONNode levels = DictionaryManager.Instance.Get("Levels")["data"];
 					this.currentLevel = new Level(levelNo, levels[currentLevel.GetNextLevelId()], player, genericObject, particleSystems);
+					GameStateManager.GetInstance().CurrentLevel = currentLevel;
 					currentLevel.AddFactories(factories);
 				}
 
@@ -422,6 +423,7 @@ public class GameSceneController : MonoBehaviour {
 		// A tie also overwrites the stored best time.
 		if (state.time >= state.bestTime) {
 			PlayerPrefs.SetFloat("BestTime", state.time);
+			state.bestTime = state.time;
 		}
 
 		Everyplay.SharedInstance.StopRecording();

@@ -14,6 +14,7 @@ public class GenericObjectBehaviour {
   private Level level;
   private GameObject objectToFollow;
   private float levelSpeedFactor = 1f;
+  private float perkSpeedFactor = 1f;
 
   public Hashtable Properties {
     get { return properties; }
@@ -28,6 +29,7 @@ public class GenericObjectBehaviour {
 
     // The obstacleSpeed perk multiplies speeds by its percent, so 0.5 halves them.
     if ((string)level.Perk["id"] == "obstacleSpeed") {
+      perkSpeedFactor = level.Perk["effect"]["percent"].AsFloat;
       levelSpeedFactor *= level.Perk["effect"]["percent"].AsFloat;
     }
 
@@ -71,7 +73,7 @@ public class GenericObjectBehaviour {
     if (this.properties.ContainsKey("hSpeed")) {
       // Horizontal drift is skipped when the previous behaviour was following an object.
       if (previousBehaviour == null || previousBehaviour.Properties["follow"] == null) {
-        posX -= (float)this.properties["initialhSpeed"] * level.GetSpeedFactor();
+        posX -= (float)this.properties["initialhSpeed"] * level.GetSpeedFactor() * perkSpeedFactor;
       }
     }
 

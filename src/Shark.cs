@@ -27,6 +27,7 @@ public class Shark : MonoBehaviour {
   private float healthMax = 100f;
   private float healthIncreasePerSecond = -10f;
   private float gravity = 1f;
+  private float baseGravity = 1f;
   private float localScaleX = 1;
   private float localScaleY = 1;
   private float localScaleZ = 1;
@@ -155,7 +156,7 @@ public class Shark : MonoBehaviour {
     
     if (challenge != null && challenge.Info["requirements"] != null) {
       if (challenge.Info["requirements"]["gravity"] != null) {
-        gravity = challenge.Info["requirements"]["gravity"]["amount"].AsFloat;
+        baseGravity = challenge.Info["requirements"]["gravity"]["amount"].AsFloat;
       }
 
       if (challenge.Info["requirements"]["controls"] != null) {
@@ -230,10 +231,10 @@ public class Shark : MonoBehaviour {
       follower.FollowVector(new Vector3(transform.localPosition.x + 27, transform.localPosition.y));
     }
 
-    // Growth challenge shrinks the shark by 0.1% per frame, frame-rate dependent;
-    // UpdatePropertiesFromPlayer resets scale while alive.
+    // Growth challenge shrinks the shark by 0.1% per frame, frame-rate dependent, through the
+    // snapshot UpdatePropertiesFromPlayer scales from.
     if (isGrowthActive) {
-      transform.localScale = new Vector3(transform.localScale.x * 0.999f, transform.localScale.y * 0.999f);
+      initialScale = new Vector3(initialScale.x * 0.999f, initialScale.y * 0.999f, initialScale.z);
     }
 
     if (Input.GetKeyUp("space")) {
@@ -263,7 +264,8 @@ public class Shark : MonoBehaviour {
     // healthRegen is a fraction that shrinks the drain, e.g. -10 per second with 0.3 becomes -7.
     healthIncreasePerSecond = initialHealthIncreasePerSecond - playerData.GetAttributeValue("healthRegen") * initialHealthIncreasePerSecond;
 
-    gravity = 1 + playerData.GetAttributeValue("gravity");
+    // A challenge's required gravity is the base the attribute adds to.
+    gravity = baseGravity + playerData.GetAttributeValue("gravity");
     // This compounds every frame, unlike the other values here.
     initialGravity *= gravity;
 

@@ -152,6 +152,8 @@ public class JobTests : GameTest {
 		Assert.Equal(player.GetWorth(), PlayerData.Load("player1").GetPreviousPlayerWorth());
 		Host.Run(1f);
 		Assert.Equal("Map", Host.CurrentScene);
+		StartRun();
+		Assert.Equal("Best: " + PlayerPrefs.GetFloat("BestTime").ToString("f2") + "s", Label("bestTimeLabel"));
 	}
 
 	[Fact]
@@ -169,6 +171,11 @@ public class JobTests : GameTest {
 		Assert.True(State.SelectedPlayer.Traits.ContainsKey("fast"));
 		Host.Run(0.1f);
 		Press("space");
+		// Sinking gathers speed by the controls' 0.015 a step times the required gravity 1.3 plus
+		// the gravity attribute.
+		float velocity = Game.player.GetComponent<Rigidbody2D>().velocity.y;
+		Host.Step();
+		Assert.Equal(-0.015f * (1.3f + Data.GetAttributeValue("gravity")), Game.player.GetComponent<Rigidbody2D>().velocity.y - velocity, 4);
 		Assert.Equal(0.6f, GameObject.Find("LayerWaves").transform.position.y, 3);
 		Assert.Contains(Data.properties, p => (string)p["source"] == "challenge");
 		Assert.Equal("0/30", Find<ChallengeGoalPanelController>("ChallengeGoalPanel").label.text);

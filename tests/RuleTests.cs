@@ -57,8 +57,10 @@ public class RuleTests : GameTest {
 		Shark shark = StartRun();
 		Assert.Equal(120f, shark.HealthMax);
 		Host.Run(4f);
-		GenericObjectBehaviour move = All<GenericObject>().SelectMany(o => o.Behaviours).First(b => b.Properties.ContainsKey("hSpeed"));
-		Assert.Equal(0.5f, (float)move.Properties["hSpeed"] / (float)move.Properties["initialhSpeed"], 2);
+		Transform seabed = All<GenericObject>().First(o => o.ObjectType == "seabed").transform;
+		float x = seabed.position.x;
+		Host.Step();
+		Assert.Equal(-0.5f * 0.03f * Game.currentLevel.GetSpeedFactor(), seabed.position.x - x, 4);
 		Assert.DoesNotContain(Data.properties, p => (string)p["generations"] == "2");
 
 		RunUntil(() => Host.CurrentScene == "Map", 30f);
@@ -102,9 +104,10 @@ public class RuleTests : GameTest {
 		Assert.True(shark.Health > 80f);
 
 		shark = StartRun("Wolfii");
-		Host.Run(12f);
+		RunUntil(() => shark.Health < 1f, 20f);
+		Host.Run(0.2f);
 		Assert.False(shark.IsDead);
-		Assert.True(shark.Health > 25f);
+		Assert.True(shark.Health > 35f);
 		RunUntil(() => shark.IsDead, 10f);
 		Assert.True(shark.IsDead);
 	}
@@ -170,11 +173,13 @@ public class RuleTests : GameTest {
 	}
 
 	[Fact]
-	public void AReverseGravityChallengeFlipsGravityOnEachHit(){
+	public void AReverseGravityChallengeShrinksTheSharkAndFlipsGravityOnEachHit(){
 		StartChallenge(2);
 		Shark shark = Game.player;
 		Assert.True(shark.reverseGravity);
+		float scale = shark.transform.localScale.x;
 		Host.Run(3.1f);
+		Assert.True(shark.transform.localScale.x < 0.9f * scale);
 		Spawn("mine", shark, 0f);
 		Host.Step();
 		Assert.False(shark.reverseGravity);
@@ -191,6 +196,29 @@ public class RuleTests : GameTest {
 		Assert.Equal(new[]{ "seabedFactory" }, Game.currentLevel.GetPersistentFactories().Select(f => (string)f.Factory["id"]));
 		Host.Run(30f);
 		Assert.False(Game.currentLevel.IsCompleted);
+
+		Spawn("switchShark", Game.player);
+		Host.Run(1.1f);
+		Assert.Same(Game.player, Game.currentLevel.Player);
+	}
+
+	[Fact]
+	public void HomingObjectsHeadForTheSharkAndFollowersTrailTheObjectBeforeThem(){
+		Data.evolutions["metabolism"] = 20;
+		Shark shark = StartRun();
+		System.Func<string, GenericObject> with = key => All<GenericObject>().FirstOrDefault(o => o.Behaviours.Any(b => b.Properties.ContainsKey(key)));
+		RunUntil(() => with("speed") != null, 20f);
+		Transform homing = with("speed").transform;
+		Vector3 start = homing.position, toShark = (shark.transform.position - start).normalized;
+		Host.Run(0.5f);
+		Vector3 moved = (homing.position - start).normalized;
+		Assert.Equal(toShark.x, moved.x, 2);
+		Assert.Equal(toShark.y, moved.y, 2);
+
+		RunUntil(() => with("follow") != null, 20f);
+		Host.Run(0.2f);
+		Transform follower = with("follow").transform;
+		Assert.Contains(All<GenericObject>(), o => Mathf.Abs(o.transform.position.x + follower.renderer.bounds.size.x - follower.position.x) < 0.001f && o.transform != follower);
 	}
 
 	[Fact]
