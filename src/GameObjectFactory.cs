@@ -232,7 +232,7 @@ public partial class GameObjectFactory{
 		if(spawnPos["relativeToOwner"]!=null && owner!=null){
 			startY=owner.transform.position.y;
 		}
-		else if(spawnPos["y"]!=null){
+		else if(spawnPos["y"]["min"]!=null){
 			// The lower bound is shifted by the challenge's sea level but never below -1.
 			startY = UnityEngine.Random.Range(Mathf.Max(-1f, spawnPos["y"]["min"].AsFloat+seaLevelOffset), spawnPos["y"]["max"].AsFloat+seaLevelOffset);
 		}
@@ -346,10 +346,10 @@ public partial class GameObjectFactory{
 			}
 
 			// Add behaviours defined in the formation
-			AddBehavioursToObject(formationInfo["behaviours"], genericObjectInstance, synced);
+			AddBehavioursToObject(formationInfo["behaviours"], genericObjectInstance, ref synced);
 
 			// Add behaviours defined per offset
-			AddBehavioursToObject(offset["behaviours"], genericObjectInstance, synced);
+			AddBehavioursToObject(offset["behaviours"], genericObjectInstance, ref synced);
 
 
 			// Kept across calls so the next production and relative spacing can refer to it.
@@ -380,7 +380,7 @@ public partial class GameObjectFactory{
 	/// The first behaviour with an "offsetsInSync" property seeds the shared table; later ones
 	/// adopt that same instance so all offsets in one formation move together.
 	/// </summary>
-	void AddBehavioursToObject(JSONNode behaviours, GenericObject objectInstance, Hashtable syncedProperties){
+	void AddBehavioursToObject(JSONNode behaviours, GenericObject objectInstance, ref Hashtable syncedProperties){
 		if(behaviours==null) return;
 		foreach(JSONNode behaviour in behaviours.Childs){
 

@@ -134,6 +134,10 @@ public partial class InventorySceneController : MonoBehaviour {
 		private void HandleUploadDidComplete(int videoId) {
 		}
 		
+		private void OnDestroy() {
+				Everyplay.SharedInstance.UploadDidComplete -= HandleUploadDidComplete;
+		}
+		
 		private IEnumerator EndRecording() {
 				yield return new WaitForSeconds(2.0f);
 
@@ -152,7 +156,7 @@ public partial class InventorySceneController : MonoBehaviour {
 				float minCost 							= Mathf.RoundToInt((usefulness + cashPerSessionAverage) / 20);
 				float linearPriceIncrement 	= minCost / 2;
 				
-				float exponentialFactor 		= 1.2f + ((parameters["max_evolution_level"].AsInt - evolution["maxLevel"].AsInt) / cashPerSessionAverage);
+				float exponentialFactor 		= 1.2f + ((parameters["max_evolution_level"].AsInt - evolution["maxLevel"].AsInt) / (float) cashPerSessionAverage);
 				
 				int exponentialBaseValue 		= (int) (1 + (cashPerSessionAverage * usefulness) / 10000);
 			
@@ -181,6 +185,9 @@ public partial class InventorySceneController : MonoBehaviour {
 		}
 		
 		public IEnumerator ShowPerks() {
+				grid.gameObject.SetActive(true);
+				panelSharkController.gameObject.SetActive(false);
+
 				GA.API.Design.NewEvent("Game:Evolution:ShowPerks");
 
 				foreach (Transform child in grid.transform) {
@@ -215,6 +222,9 @@ public partial class InventorySceneController : MonoBehaviour {
 		}
 		
 		public IEnumerator ShowTokens() {
+				grid.gameObject.SetActive(true);
+				panelSharkController.gameObject.SetActive(false);
+
 				GA.API.Design.NewEvent("Game:Evolution:ShowTokens");
 
 				foreach (Transform child in grid.transform) {

@@ -12,6 +12,10 @@ public class MainMenuSceneController : MonoBehaviour {
 			Everyplay.SharedInstance.FaceCamRecordingPermission += CheckForRecordingPermission;
 	}
 	
+	void OnDestroy () {
+			Everyplay.SharedInstance.FaceCamRecordingPermission -= CheckForRecordingPermission;
+	}
+	
 	// Update is called once per frame
 	void Update () {
 	

@@ -165,20 +165,17 @@ public class MapSceneController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Puts the selected trait into the selected empty slot; the token count drops and data is
-	/// saved only when the player lacks that trait.
+	/// Puts the selected trait into the selected empty slot; its properties are applied, the token
+	/// count drops and data is saved only when the player lacks that trait.
 	/// </summary>
 	public void UseToken()
 	{
         slotSelected.iconRenderer.sprite = Resources.Load<Sprite>("Sprites/Icons/" + (string)traitSelected.TraitJSON["icon"]);
         slotSelected.TraitJSON = traitSelected.TraitJSON;
 		slotSelected.tokenId = traitSelected.tokenId;
-        // Trait properties are applied to the player data before the duplicate check, so they are
-        // applied even when the trait is already present.
-        playerData.UpdateProperties(traitSelected.TraitJSON["properties"], "trait");
-
         if (!slotSelected.player.Traits.ContainsKey((string)traitSelected.TraitJSON["id"]))
 		{
+            playerData.UpdateProperties(traitSelected.TraitJSON["properties"], "trait");
             slotSelected.player.Traits.Add((string)traitSelected.TraitJSON["id"], traitSelected.TraitJSON);
 			playerData.UpdateToken (traitSelected.tokenId, -1);
             GA.API.Design.NewEvent("Game:Map:UseToken" + (string)traitSelected.TraitJSON["id"]);
@@ -186,11 +183,15 @@ public class MapSceneController : MonoBehaviour
             GameStateManager.GetInstance().SaveWorlds(worlds);
 
             JSONNode propertiesDict = DictionaryManager.Instance.Get("Properties")["data"];
-            // Scale is always computed from the size before this pass, so each scale property
-            // replaces the previous result instead of compounding.
+            // Only the new trait's scale is applied to the size shown, so it compounds with the
+            // traits already there as on load; within the trait the last scale property wins.
             Vector3 prevSelectorSize = slotSelected.playerSelector.transform.localScale;
             foreach (DictionaryEntry traitEntry in slotSelected.player.Traits)
             {
+                if ((string)traitEntry.Key != (string)traitSelected.TraitJSON["id"])
+                {
+                    continue;
+                }
                 JSONNode traitProp = (JSONNode)traitEntry.Value;
                 foreach (JSONNode property in traitProp["properties"].Childs)
                 {

@@ -30,6 +30,10 @@ public class JobTests : GameTest {
 		Call(menu, "OnClearDataClicked");
 		Assert.Equal(0, PlayerData.Load("player1").GetEvolutionLevel("jaws"));
 
+		Call(menu, "OnSettingsClicked");
+		Call("Everyplay", "EveryplayFaceCamRecordingPermission", "false");
+		Assert.Equal("SettingsScene", Host.CurrentScene);
+		Open("Main Menu");
 		Call("Everyplay", "EveryplayFaceCamRecordingPermission", "false");
 		Assert.Equal("Map", Host.CurrentScene);
 	}
@@ -80,12 +84,23 @@ public class JobTests : GameTest {
 		Assert.True(map.ButtonUseToken.gameObject.activeSelf);
 		Assert.False(map.ButtonPurchaseTrait.gameObject.activeSelf);
 
+		Vector3 size = slot.playerSelector.transform.localScale;
 		map.UseToken();
+		Assert.Equal(size.x, slot.playerSelector.transform.localScale.x, 4);
 		Assert.Same(token.TraitJSON, slot.TraitJSON);
 		Assert.True(slot.player.Traits.ContainsKey((string)token.TraitJSON["id"]));
 		Assert.Equal(0, PlayerData.Load("player1").GetTokenQuantity(token.tokenId));
 		Assert.Contains(State.LoadWorlds()[0].Players, p => p.Traits.ContainsKey((string)token.TraitJSON["id"]));
 		Assert.False(map.PanelTokens.activeSelf);
+
+		Call(All<TraitSelector>().First(s => s.TraitJSON == null), "OnTraitClicked");
+		Host.Run(0.2f);
+		TraitSelector owned = Children<TraitSelector>(map.gridTokens).First(t => slot.player.Traits.ContainsKey((string)t.TraitJSON["id"]));
+		Data.UpdateToken(owned.tokenId, 1);
+		Call(owned, "OnTraitClicked");
+		int properties = Data.properties.Count;
+		map.UseToken();
+		Assert.Equal(properties, Data.properties.Count);
 	}
 
 	[Fact]
@@ -210,6 +225,7 @@ public class JobTests : GameTest {
 	public void J10_APerkAndATokenAreBoughtAndPremiumCashAdded(){
 		Open("InventoryScene");
 		InventorySceneController inventory = Find<InventorySceneController>("InventorySceneController");
+		Call(inventory, "OnWolfiiClicked");
 		Call("TabPerks", "OnClick");
 		Host.Run(0.1f);
 		PropertyIconSelector perk = All<PropertyIconSelector>().First(i => (string)i.data["id"] == "obstacleSpeed");
@@ -222,6 +238,7 @@ public class JobTests : GameTest {
 		Assert.Equal(11, Data.cash);
 		Assert.False(inventory.TabPerks.activeSelf);
 
+		Call(inventory, "OnWolfiiClicked");
 		Call("TabTokens", "OnClick");
 		Host.Run(0.1f);
 		PropertyIconSelector token = All<PropertyIconSelector>().First(i => (string)i.data["id"] == "tokenBigger");

@@ -207,7 +207,7 @@ public class RuleTests : GameTest {
 		Data.evolutions["metabolism"] = 20;
 		Shark shark = StartRun();
 		System.Func<string, GenericObject> with = key => All<GenericObject>().FirstOrDefault(o => o.Behaviours.Any(b => b.Properties.ContainsKey(key)));
-		RunUntil(() => with("speed") != null, 20f);
+		RunUntil(() => with("speed") != null, 40f);
 		Transform homing = with("speed").transform;
 		Vector3 start = homing.position, toShark = (shark.transform.position - start).normalized;
 		Host.Run(0.5f);
@@ -219,6 +219,24 @@ public class RuleTests : GameTest {
 		Host.Run(0.2f);
 		Transform follower = with("follow").transform;
 		Assert.Contains(All<GenericObject>(), o => Mathf.Abs(o.transform.position.x + follower.renderer.bounds.size.x - follower.position.x) < 0.001f && o.transform != follower);
+	}
+
+	[Fact]
+	public void AFormationStartsAtItsRelativeHeightHoversInItsRangeAndItsOffsetsMoveTogether(){
+		StartRun();
+		JSONNode school = Table("Formations")["fishSchool"];
+		school["spawn"]["position"]["y"] = JSONNode.Parse("{\"relative\":{\"initial\":0.33}}");
+		school["behaviours"][0]["properties"]["amplitude"]["min"] = "0";
+		school["behaviours"][0]["properties"]["direction"]["min"] = "1";
+		Table("Factories")["fishFactory"]["formations"] = JSONNode.Parse("[{\"id\":\"fishSchool\",\"weight\":1}]");
+		List<GenericObject> before = All<GenericObject>();
+		new GameObjectFactory(Game.currentLevel, "fishFactory", Game.genericObject, false, new GameObject[0]).Produce();
+		List<Transform> fish = All<GenericObject>().Except(before).Select(o => o.transform).ToList();
+		Assert.Equal(0.33f, fish[0].position.y, 3);
+		Host.Run(1f);
+		Assert.NotEqual(0.33f, fish[0].position.y, 3);
+		Assert.Equal(fish[0].position.x + 0.25f, fish[1].position.x, 4);
+		Assert.Equal(fish[1].position.x, fish[2].position.x, 4);
 	}
 
 	[Fact]

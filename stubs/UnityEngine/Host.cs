@@ -100,13 +100,17 @@ namespace UnityEngine {
 		static void Kill(GameObject g) {
 			Transform t = g.transform;
 			if (t.p != null) t.p.kids.Remove(t);
-			Bury(t);
+			Bury(t, true);
 		}
 
-		static void Bury(Transform t) {
+		// OnDestroy goes to each behaviour of an object that a scene change or Destroy removes.
+		static void Bury(Transform t, bool tell = false) {
 			t.go.dead = true;
-			foreach (Component c in t.go.comps) c.dead = true;
-			foreach (Transform k in t.kids) Bury(k);
+			foreach (Component c in t.go.comps) {
+				if (tell && c is MonoBehaviour && !c.dead) Call(c, "OnDestroy");
+				c.dead = true;
+			}
+			foreach (Transform k in t.kids) Bury(k, tell);
 		}
 
 		static List<T> All<T>() {
