@@ -115,8 +115,8 @@ public class GameSceneController : MonoBehaviour {
 		ResetGridTraits();
 
 		// set traits for tutorial
-		JSONNode properties = DictionaryManager.Instance.Get("Traits")["data"];
-		foreach (JSONNode node in properties.Childs) {
+		JSONNode traits = DictionaryManager.Instance.Get("Traits")["data"];
+		foreach (JSONNode node in traits.Childs) {
 			GameObject icon = (GameObject) Instantiate(traitIconPrefab, Vector3.zero, Quaternion.identity);
 			// Tutorial icons are drawn at 0.625 scale, smaller than the 1.0 scale of the in-run
 			// trait grid.

@@ -73,14 +73,14 @@ public class MapSceneController : MonoBehaviour
 		// out again once the destroyed children are gone.
 		StartCoroutine (ClearTokens ());
 
-        JSONNode traitDict = DictionaryManager.Instance.Get("Tokens")["data"];
-        JSONNode tokenTraitDict = DictionaryManager.Instance.Get("Traits")["data"];
+        JSONNode tokenDict = DictionaryManager.Instance.Get("Tokens")["data"];
+        JSONNode traitDict = DictionaryManager.Instance.Get("Traits")["data"];
 
-        foreach (JSONNode traitJSON in traitDict.Childs)
+        foreach (JSONNode tokenJSON in tokenDict.Childs)
 		{
             // Each token row names a trait id; the icon and the JSON handed to the selector come
             // from the Traits table, while tokenId keeps the token's own id.
-            JSONNode foundTrait = tokenTraitDict[(string)traitJSON["trait"]];
+            JSONNode foundTrait = traitDict[(string)tokenJSON["trait"]];
             string iconId = (string)foundTrait["icon"];
 
 			GameObject traitIcon = (GameObject)Instantiate(TraitIcon, Vector3.zero, Quaternion.identity);
@@ -92,15 +92,15 @@ public class MapSceneController : MonoBehaviour
 			selector.iconRenderer.sprite = Resources.Load<Sprite>("Sprites/Icons/" + iconId);
 			// Shows X0 when the player holds none of this token.
 			selector.labelQuantity.text = "X0";
-            if (playerData.tokens.ContainsKey((string)traitJSON["id"]))
+            if (playerData.tokens.ContainsKey((string)tokenJSON["id"]))
 			{
-                selector.labelQuantity.text = "X" + playerData.tokens[(string)traitJSON["id"]];
+                selector.labelQuantity.text = "X" + playerData.tokens[(string)tokenJSON["id"]];
 			}
             selector.labelQuantity.gameObject.SetActive (true);
 
 			selector.controller = this;
             selector.TraitJSON = foundTrait;
-            selector.tokenId = (string)traitJSON["id"];
+            selector.tokenId = (string)tokenJSON["id"];
 		}
 
 		gridTokens.Reposition ();
@@ -143,12 +143,12 @@ public class MapSceneController : MonoBehaviour
             LabelPurchaseTrait.text = "Add " + (string)selector.TraitJSON["name"];
 			ButtonPurchaseTrait.gameObject.SetActive(true);
 
-            JSONNode perks = DictionaryManager.Instance.Get("Tokens")["data"];
+            JSONNode tokens = DictionaryManager.Instance.Get("Tokens")["data"];
             JSONNode gameParams = DictionaryManager.Instance.Get("GameParameters")["data"];
 
             // Cost is the token's dollar cost times cash_per_dollar, rounded; e.g. 0.99 * 100
             // gives 99.
-            tokenCost = Mathf.RoundToInt(perks[traitSelected.tokenId]["cost"].AsFloat * gameParams["cash_per_dollar"].AsFloat);
+            tokenCost = Mathf.RoundToInt(tokens[traitSelected.tokenId]["cost"].AsFloat * gameParams["cash_per_dollar"].AsFloat);
             LabelPurchaseTraitCost.text = tokenCost.ToString();
 		}
 	}
@@ -196,7 +196,7 @@ public class MapSceneController : MonoBehaviour
                 foreach (JSONNode property in traitProp["properties"].Childs)
                 {
                     JSONNode attribute = propertiesDict[(string)property["id"]]["attribute"];
-                    float percentPerLevel = property["level"].AsFloat * attribute["percentPerLevel"].AsFloat; ;
+                    float percentPerLevel = property["level"].AsFloat * attribute["percentPerLevel"].AsFloat;
                     if ((string)attribute["id"] == "scale" && (string)attribute["type"] == "all")
                     {
                         float scaleAll = 1.0f + percentPerLevel;

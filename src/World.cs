@@ -19,15 +19,15 @@ public class World {
 	}
 
 	public JSONNode ToJSONNode() {
-		JSONNode jsonNodePlayer = JSONNode.Parse("{}");
-		jsonNodePlayer["players"] = JSONNode.Parse("[]");
+		JSONNode jsonNodeWorld = JSONNode.Parse("{}");
+		jsonNodeWorld["players"] = JSONNode.Parse("[]");
 
 		for (int i = 0; i < players.Count; ++i) {
 			// Entries are keyed by index strings in the array.
-			jsonNodePlayer["players"][i.ToString()] = players[i].ToJSONNode();
+			jsonNodeWorld["players"][i.ToString()] = players[i].ToJSONNode();
 		}
 
-		return jsonNodePlayer;
+		return jsonNodeWorld;
 	}
 
 	public override string ToString () {
