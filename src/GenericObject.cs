@@ -169,7 +169,7 @@ public class GenericObject : MonoBehaviour {
 	
 
 	public void SetSprite(string spriteName){
-		GetComponent<SpriteRenderer>().sprite = (Sprite)Resources.Load<Sprite>("Sprites/"+spriteName);
+		GetComponent<SpriteRenderer>().sprite = Resources.Load<Sprite>("Sprites/"+spriteName);
 	}
 	
 	public void SetDeathTrigger(string triggerName){

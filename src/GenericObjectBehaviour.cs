@@ -61,7 +61,7 @@ public class GenericObjectBehaviour {
     float posY = transform.position.y;
 
     if ((string)behaviour["id"] == "verticalHovering") {
-      JSONNode properties = (JSONNode)behaviour["properties"];
+      JSONNode properties = behaviour["properties"];
       float amplitude = Random.Range(properties["amplitude"]["min"].AsFloat, properties["amplitude"]["max"].AsFloat);
       float speed = Random.Range(properties["speed"]["min"].AsFloat, properties["speed"]["max"].AsFloat) * levelSpeedFactor;
       // Offsets y by a sine of the tick count, e.g. amplitude 2, direction 1, speed 0.1 at tick 5

@@ -160,9 +160,7 @@ public partial class InventorySceneController : MonoBehaviour {
 				
 				int exponentialBaseValue 		= (int) (1 + (cashPerSessionAverage * usefulness) / 10000);
 			
-				int upgradeCost = (int) Mathf.Round(minCost + (linearPriceIncrement * currentLevel) + (exponentialBaseValue * currentLevel * Mathf.Exp(exponentialFactor)));
-				
-				return upgradeCost;
+				return (int) Mathf.Round(minCost + (linearPriceIncrement * currentLevel) + (exponentialBaseValue * currentLevel * Mathf.Exp(exponentialFactor)));
 		}
 		
 		public void CloseEvolutionPopup() {
@@ -180,7 +178,7 @@ public partial class InventorySceneController : MonoBehaviour {
 						GameStateManager.GetInstance().SaveData();
 						OpenEvolutionPopup(selectedEvolution, currentSelector);
 					
-						GA.API.Design.NewEvent("Game:Evolution:Evolve:" + (string) selectedEvolution["id"], (float) playerData.GetEvolutionLevel((string) selectedEvolution["id"]));
+						GA.API.Design.NewEvent("Game:Evolution:Evolve:" + (string) selectedEvolution["id"], playerData.GetEvolutionLevel((string) selectedEvolution["id"]));
 				}
 		}
 		

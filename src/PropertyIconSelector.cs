@@ -28,11 +28,11 @@ public class PropertyIconSelector : MonoBehaviour {
   /// </summary>
   private void OnClick() {
     if (dataType.Equals("evolution")) {
-      Controller.GetComponent<InventorySceneController>().OpenEvolutionPopup(data, this);
+      Controller.OpenEvolutionPopup(data, this);
     } else if (dataType.Equals("perk")) {
-      Controller.GetComponent<InventorySceneController>().OpenPerkPopup(data, this);
+      Controller.OpenPerkPopup(data, this);
     } else if (dataType.Equals("token")) {
-      Controller.GetComponent<InventorySceneController>().OpenTokenPopup(data, this);
+      Controller.OpenTokenPopup(data, this);
     }
   }
 }

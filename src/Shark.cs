@@ -535,8 +535,8 @@ public class Shark : MonoBehaviour {
       subShark.transform.localScale = new Vector3(20, 20);
       subShark.transform.position = pos;
       subShark.distance = this.distance;
-      subShark.GetComponent<Shark>().Controller = Controller;
-      subShark.GetComponent<Shark>().SharkPrefab = SharkPrefab;
+      subShark.Controller = Controller;
+      subShark.SharkPrefab = SharkPrefab;
       Controller.SwitchPlayer(subShark);
       GameStateManager.GetInstance().CurrentLevel.Player = subShark;
       subShark.GetComponent<SpriteRenderer>().color = new Color(1f, 1f, 1f);
