@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using UnityEngine;
 
-public partial class GameObjectFactory{
+public class GameObjectFactory{
 	float timeSinceCreation=0;
 	bool isExpired=false;
 	bool isPersistent=false;

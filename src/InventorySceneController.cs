@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public partial class InventorySceneController : MonoBehaviour {
+public class InventorySceneController : MonoBehaviour {
 		public UILabel labelCash;
 		public UILabel labelPremiumCash;
 		public GameObject TabPerks;

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public static partial class PlayerFactory{
+public static class PlayerFactory{
 	/**
 	 * Generates a player with a random worth between min and max configured in DictionaryManager and GameStateManager
 	 **/
