@@ -11,10 +11,6 @@ public class ChallengeGoalPanelController : MonoBehaviour
 
 	Challenge challenge;
 
-	public ChallengeGoalPanelController()
-	{
-	}
-
 	public void SetGoalImage(JSONNode goal)
 	{
 		image.sprite = Resources.Load<Sprite>("Sprites/" + (string) goal["displayImage"]);

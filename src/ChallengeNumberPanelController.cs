@@ -9,10 +9,6 @@ public class ChallengeNumberPanelController : MonoBehaviour
 	public UILabel labelChallengeNo;
 	public ChallengesSceneController controller;
 
-	public ChallengeNumberPanelController()
-	{
-	}
-
 	public void OnClicked()
 	{
 		controller.ShowChallengeInfo(Info);

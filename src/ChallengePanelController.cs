@@ -12,10 +12,6 @@ public class ChallengePanelController : MonoBehaviour
 	public UILabel labelChallengeEvolutionSuggestions;
 	public UILabel labelChallengeRewardCash;
 
-	public ChallengePanelController()
-	{
-	}
-
 	public void OnGoClicked()
 	{
 		// Builds a fresh Challenge from the dictionary so progress starts from zero on every

@@ -13,10 +13,6 @@ public class ChallengesSceneController : MonoBehaviour
 
 	public ChallengePanelController infoPanel;
 
-	public ChallengesSceneController()
-	{
-	}
-
 	public void Start()
 	{
 		JSONNode challenges = DictionaryManager.Instance.Get("Challenges")["data"];

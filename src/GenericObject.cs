@@ -14,11 +14,6 @@ public class GenericObject : MonoBehaviour {
 	List<GenericObjectBehaviour> behaviours;
 
 
-	public GenericObject()
-	{
-
-	}
-
 	public JSONNode Info{
 		get{return info;}
 	}

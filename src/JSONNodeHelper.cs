@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 
 public class JSONNodeHelper {
-	public JSONNodeHelper() {}
-	
 	public static int GetTotalWeight(JSONNode dictionary){
 		return GetTotalWeight(dictionary, "rarity");
 	}

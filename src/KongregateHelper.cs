@@ -9,8 +9,6 @@ public class KongregateHelper : MonoBehaviour
     public string username = string.Empty;
     public string gameAuthToken = string.Empty;
     
-	public KongregateHelper() {}
-
     private void Start()
     {
         // The JavaScript runs in the hosting page and only initialises when the Kongregate support

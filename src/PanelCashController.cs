@@ -8,10 +8,6 @@ public class PanelCashController : MonoBehaviour {
 	public UILabel LabelCash;
 	public UILabel LabelPremiumCash;
 
-	public PanelCashController()
-	{
-	}
-
 	public void Start()
 	{
 		UpdateCash();

@@ -23,10 +23,6 @@ public class PanelSharkController : MonoBehaviour
 
 	JSONNode classes;
 
-	public PanelSharkController()
-	{
-	}
-
 	public void Start()
 	{
 		playerData = GameStateManager.GetInstance().PlayerData;

@@ -11,10 +11,6 @@ public class PerkPanelController : MonoBehaviour
 	public UILabel LabelPerkCost;
 	public InventorySceneController controller;
 
-	public PerkPanelController()
-	{
-	}
-
 	public void OnClicked()
 	{
 	}

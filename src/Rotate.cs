@@ -4,8 +4,6 @@ public class Rotate : MonoBehaviour
 {
     public float speed=10;
 
-	public Rotate() {}
-	
     void Start ()
     {
     }
