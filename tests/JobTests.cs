@@ -5,11 +5,11 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job (J1-J17 of the design), from the scene the player would be in.
+/// Each test follows one thing the player does, from the scene the player would be in.
 /// </summary>
 public class JobTests : GameTest {
 	[Fact]
-	public void J1_SplashOpensTheMainMenuAfterThreeSeconds(){
+	public void SplashOpensTheMainMenuAfterThreeSeconds(){
 		Host.Run(2.9f);
 		Assert.Equal("SplashScreen", Host.CurrentScene);
 		Host.Run(0.2f);
@@ -17,7 +17,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J2_MainMenuTogglesTheCameraClearsEvolutionsAndOpensTheMapOnThePermissionAnswer(){
+	public void MainMenuTogglesTheCameraClearsEvolutionsAndOpensTheMapOnThePermissionAnswer(){
 		Open("Main Menu");
 		MainMenuSceneController menu = Find<MainMenuSceneController>("MainMenuSceneController");
 		Call(menu, "OnCamClicked");
@@ -39,7 +39,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J3_MapShowsTheGeneratedPlayersAndOpensTheGameWithTheOneClicked(){
+	public void MapShowsTheGeneratedPlayersAndOpensTheGameWithTheOneClicked(){
 		Open("Map");
 		MapSceneController map = Find<MapSceneController>("MapSceneController");
 		Assert.Equal(3, State.LoadWorlds()[0].Players.Count);
@@ -65,7 +65,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J4_AHeldTokenFillsAnEmptySlotAndIsSpent(){
+	public void AHeldTokenFillsAnEmptySlotAndIsSpent(){
 		World world = new World();
 		world.AddPlayer(new Player(Table("Classes")["Nakii"], new Hashtable{ { "bigger", Table("Traits")["bigger"] } }));
 		State.SaveWorlds(new[]{ world });
@@ -104,7 +104,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J5_ARunProducesMovingObjectsAndTheSharkEatsSwimsAndHungers(){
+	public void ARunProducesMovingObjectsAndTheSharkEatsSwimsAndHungers(){
 		Shark shark = StartRun();
 		Host.Run(3f);
 		Assert.Contains(All<GenericObject>(), o => o.ObjectType == "fish" && o.transform.position.x < 2.5f);
@@ -124,7 +124,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J6_EscapePausesAndResumesAndHelpToggles(){
+	public void EscapePausesAndResumesAndHelpToggles(){
 		State.SelectedPlayer = PlayerFactory.GeneratePlayer();
 		Open("Game");
 		Assert.True(Game.tutorial.activeSelf);
@@ -152,7 +152,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J7_DeathStoresTheBestDistanceAndTheDeadPlayerThenReturnsToTheMap(){
+	public void DeathStoresTheBestDistanceAndTheDeadPlayerThenReturnsToTheMap(){
 		Call("KongregateAPI", "OnKongregateAPILoaded", "7|sam|token");
 		Shark shark = StartRun("Nakii", "tough");
 		Player player = State.SelectedPlayer;
@@ -172,7 +172,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J8_AChallengeStartsWithItsRequirementsAndCountsItsGoal(){
+	public void AChallengeStartsWithItsRequirementsAndCountsItsGoal(){
 		Open("ChallengesScene");
 		var tiles = All<ChallengeNumberPanelController>();
 		Assert.Equal(new[]{ "1", "2", "3" }, tiles.Select(t => t.labelChallengeNo.text));
@@ -199,7 +199,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J9_AnEvolutionShowsItsCostAndEvolvingSpendsAndSavesIt(){
+	public void AnEvolutionShowsItsCostAndEvolvingSpendsAndSavesIt(){
 		Open("InventoryScene");
 		InventorySceneController inventory = Find<InventorySceneController>("InventorySceneController");
 		var icons = All<PropertyIconSelector>();
@@ -222,7 +222,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J10_APerkAndATokenAreBoughtAndPremiumCashAdded(){
+	public void APerkAndATokenAreBoughtAndPremiumCashAdded(){
 		Open("InventoryScene");
 		InventorySceneController inventory = Find<InventorySceneController>("InventorySceneController");
 		Call(inventory, "OnWolfiiClicked");
@@ -252,7 +252,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J11_ASharkClassListsItsFoundAbilitiesAndSellsThem(){
+	public void ASharkClassListsItsFoundAbilitiesAndSellsThem(){
 		Open("InventoryScene");
 		Call("InventorySceneController", "OnWolfiiClicked");
 		Host.Run(0.1f);
@@ -275,7 +275,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J12_SettingsChangeTheControlsAndClearTheData(){
+	public void SettingsChangeTheControlsAndClearTheData(){
 		Open("SettingsScene");
 		Assert.Equal("Control Scheme: averageAcceleration", Label("labelControlScheme"));
 		Call("SettingsSceneController", "OnFlappyStyleClicked");
@@ -290,7 +290,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J13_AnOwnedAbilityFiresOnItsKeyForItsDurationAndShowsInTheTraitGrid(){
+	public void AnOwnedAbilityFiresOnItsKeyForItsDurationAndShowsInTheTraitGrid(){
 		Data.abilities["nakiiGrow"] = 1;
 		Shark shark = StartRun();
 		Host.Run(0.5f);
@@ -307,7 +307,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J14_KongregateStatsGoOutOnlyOnceTheUserIsSet(){
+	public void KongregateStatsGoOutOnlyOnceTheUserIsSet(){
 		KongregateHelper kongregate = Find<KongregateHelper>("KongregateAPI");
 		kongregate.UpdateStat("Fish", 3);
 		Assert.DoesNotContain(Printed, line => line.Contains("kongregate.stats.submit"));
@@ -318,7 +318,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J15_EveryTableOfTheIndexIsServedByKey(){
+	public void EveryTableOfTheIndexIsServedByKey(){
 		JSONNode index = JSON.Parse(Resources.Load<TextAsset>("Dictionaries/Dictionaries").text)["data"];
 		foreach(JSONNode entry in index.Childs){
 			Assert.True(DictionaryManager.Instance.Get((string)entry["id"])["data"].Count > 1);
@@ -328,7 +328,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J16_SavedStateIsReadBackOnTheNextStart(){
+	public void SavedStateIsReadBackOnTheNextStart(){
 		string file = Path.Combine(Path.GetTempPath(), System.Guid.NewGuid() + ".prefs");
 		try{
 			Restart(file);
@@ -351,7 +351,7 @@ public class JobTests : GameTest {
 	}
 
 	[Fact]
-	public void J17_ComponentsRotateMoveReloadAndSeeTheCamera(){
+	public void ComponentsRotateMoveReloadAndSeeTheCamera(){
 		Transform rotating = new GameObject("Rotating").AddComponent<Rotate>().transform;
 		GameObject falling = new GameObject("Falling");
 		Component move = falling.AddComponent("MoveBehaviour");
