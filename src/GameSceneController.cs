@@ -407,7 +407,6 @@ public class GameSceneController : MonoBehaviour {
 	}
 
 	IEnumerator EndGame() {
-		GameStateManager state = GameStateManager.GetInstance();
 		state.CurrentLevel = null;
 
 		// The secondary player, if present, is the one sent to the graveyard.

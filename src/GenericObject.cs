@@ -6,7 +6,7 @@ using System.Reflection;
 
 public class GenericObject : MonoBehaviour {
 	public string ObjectType;
-	GameSceneController level;
+	GameSceneController gameSceneController;
 	private int scoreValue;
 
 	JSONNode info;
@@ -58,7 +58,7 @@ public class GenericObject : MonoBehaviour {
 			factories = new List<GameObjectFactory>();
 		}
 		
-		level = GameObject.Find("GameSceneController").GetComponent<GameSceneController>();
+		gameSceneController = GameObject.Find("GameSceneController").GetComponent<GameSceneController>();
 	}
 
 	/// <summary>
@@ -141,7 +141,7 @@ public class GenericObject : MonoBehaviour {
 			// Update cash
 			GameStateManager.GetInstance().PlayerData.UpdateCash(scoreValue);
 
-			level.AnimateFishBone();
+			gameSceneController.AnimateFishBone();
 		}
 		StartCoroutine(DeleteSelf());
 	}
